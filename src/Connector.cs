@@ -18,6 +18,7 @@ namespace InternetConnection
         private static string filePath = $@"{ directory }\InternetConnectionLog.txt";
         
         private static DateTime oldDateTime = new DateTime();
+        private static object logLock = new object();
 
         public bool CheckIfInternetConnected()
         {
@@ -48,6 +49,7 @@ namespace InternetConnection
         {
             try
             {
+                lock (logLock)
                 if (string.IsNullOrEmpty(error)==false)
                 {
                     var dtNow = DateTime.Now;
@@ -63,7 +65,7 @@ namespace InternetConnection
                     oldDateTime = dtNow;
                     
                     // The leading "\n" adds an extra line break before each numbered entry.
-                    var lines = new List<string>() { "\n" + count.ToString() + ".  "+dtNow.ToString("MM/dd/yyyy hh:mm:ss:fff") + "   " + error };
+                    var lines = new List<string>() { "\n" + count.ToString() + ".  "+dtNow.ToString("MM/dd/yyyy HH:mm:ss:fff") + "   " + error };
                     File.AppendAllLines(filePath, lines);
                     count++;
                 }

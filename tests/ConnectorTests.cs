@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -10,6 +11,7 @@ namespace InternetConnection
     public class ConnectorTests
     {
         static bool answering;
+        static ManualResetEventSlim open = new(true);
 
         static ConnectorTests()
         {
@@ -19,13 +21,19 @@ namespace InternetConnection
             new Thread(() =>
             {
                 while (true)
-                    using (var client = listener.AcceptTcpClient())
+                {
+                    var client = listener.AcceptTcpClient();
+                    new Thread(() =>
                     {
-                        var stream = client.GetStream();
-                        stream.Read(new byte[4096]);
-                        if (answering)
-                            stream.Write("HTTP/1.1 200 OK\r\nContent-Length: 0\r\n\r\n"u8);
-                    }
+                        using (client)
+                        {
+                            var stream = client.GetStream();
+                            stream.Read(new byte[4096]);
+                            open.Wait();
+                            stream.Write(answering ? "HTTP/1.1 200 OK\r\nContent-Length: 0\r\n\r\n"u8 : "HTTP/1.1 503 Busy\r\nContent-Length: 0\r\n\r\n"u8);
+                        }
+                    }).Start();
+                }
             }) { IsBackground = true }.Start();
         }
 
@@ -54,11 +62,18 @@ namespace InternetConnection
             Assert.Equal(before.Length, Log().Length);
             answering = false;
             Thread.Sleep(2500);
+            open.Reset();
+            Thread.Sleep(100);
+            var held = Log();
+            Thread.Sleep(6000);
+            open.Set();
+            Thread.Sleep(1000);
             var log = Log();
             Assert.True(before.Length > 2 && log.Length > before.Length + 1);
+            Assert.Contains(DateTime.Now.ToString(" HH:"), log[^1]);
             var number = 0;
             for (var i = 0; i < log.Length; i++)
-                Assert.Matches(i == 0 || i == before.Length ? "^=+$" : $@"^{++number}\.  \d\d/\d\d/\d{{4}} \d\d:\d\d:\d\d:\d{{3}}   Internet Not Connected$", log[i]);
+                Assert.Matches(new[] { 0, before.Length, held.Length }.Contains(i) ? "^=+$" : $@"^{++number}\.  \d\d/\d\d/\d{{4}} \d\d:\d\d:\d\d:\d{{3}}   Internet Not Connected$", log[i]);
         }
     }
 }
